@@ -31,7 +31,7 @@ namespace _delayedFleaSales
             var pathToMod = modHelper.GetAbsolutePathToModFolder(Assembly.GetExecutingAssembly());
             _modConfig = modHelper.GetJsonDataFromFile<ModConfig>(pathToMod, "config.json");
 
-            new StartAsyncPatch().Enable();
+            new RollForSalePatch().Enable();
 
             EditGlobals();
             EditRagFairConfig();

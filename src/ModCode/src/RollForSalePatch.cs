@@ -11,9 +11,9 @@ using SPTarkov.Server.Core.Utils;
 
 namespace _delayedFleaSales;
 
-public class StartAsyncPatch : AbstractPatch
+public class RollForSalePatch : AbstractPatch
 {
-    public StartAsyncPatch() : base(null)
+    public RollForSalePatch() : base(null)
     {
     }
     protected override MethodBase GetTargetMethod()

@@ -1,10 +1,9 @@
-using MetadataBase = SPTarkov.Server.Core.Models.Spt.Mod.AbstractModMetadata;
 using SPTarkov.Server.Core.Models.Spt.Mod;
 using SemanticVersioning;
 
 namespace _delayedFleaSales;
 
-public record ModMetadata : MetadataBase
+public record ModMetadata : AbstractModMetadata
 {
     public override string ModGuid { get; init; } = "com.branodor.delayedfleasales";
     public override string Name { get; init; } = "Delayed Flea Sales";

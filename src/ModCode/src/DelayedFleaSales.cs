@@ -56,7 +56,7 @@ namespace _delayedFleaSales
 
         private void EditRagFairConfig()
         {
-            // Converts the config received from seconds into hours for RagFairConfig. Ensures nothing below 1 second is sent.
+            // RagFairConfig takes the config received in seconds as is. Ensures nothing below 1 second is sent.
             var removedFleaOfferTimeInSeconds = _modConfig.ExpireRemovedOfferTimeInSeconds;
             if (removedFleaOfferTimeInSeconds < 1)
             {
